@@ -156,9 +156,8 @@ namespace Scan
 
         void OnClose()
         {
-            // Close the task bar item and dispose it
+            // Hide the task bar item; Main_Closed, which Shutdown raises, hides and disposes it
             TaskBarIco.Visibility = Visibility.Hidden;
-            TaskBarIco = null;
             System.Windows.Application.Current.Shutdown();
         }
 

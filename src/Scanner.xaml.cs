@@ -343,6 +343,8 @@ namespace Scan
         /** Called from the thread that detects scanner error. */
         private void ErrorDelegate(int value)
         {
+            // Stored before the Invoke so Operation.SetError reports the error just passed.
+            lastError = value;
             // Blocks the detecting thread until Operation.SetError has run on the UI thread.
             this.Dispatcher.Invoke(new Operation.ErrorReturnDelegate(Operation.SetError));
         }
