@@ -137,13 +137,11 @@ namespace Scan
                 }
                 else
                 {
-                    // The icon is made visible only for the balloon call and hidden again, so the
-                    // tray stays empty while the window is open.
+                    // The icon is made visible only for the balloon, and TaskBarBalloonClosed hides
+                    // it again, so the tray stays empty while the window is open.
                     TaskBarIco.Visibility = Visibility.Visible;
 
                     TaskBarIco.ShowBalloonTip("Lorbevik Scan! NetApp", message, BalloonIcon.Info);
-                    
-                    TaskBarIco.Visibility = Visibility.Hidden;
                 }
             }
             else if (TaskBarIco.Visibility == Visibility.Visible)
@@ -151,6 +149,15 @@ namespace Scan
                 // While minimized the icon is already visible, so the balloon is shown without
                 // toggling it.
                 TaskBarIco.ShowBalloonTip("Lorbevik Scan! NetApp", message, BalloonIcon.Info);
+            }
+        }
+
+        void TaskBarBalloonClosed(object sender, RoutedEventArgs e)
+        {
+            // Hiding the icon removes its balloon, so it waits until the balloon is gone
+            if (IsVisible)
+            {
+                TaskBarIco.Visibility = Visibility.Hidden;
             }
         }
 

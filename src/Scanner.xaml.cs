@@ -166,15 +166,16 @@ namespace Scan
             // Find out the number of attached scanners
             int numScanners = Operation.GetNumberOfScannerAttached();
 
-            // The placeholder text becomes a selectable item, and scannersInfo is left as it was.
+            //  Create a new scannerInfo list
+            Operation.scannersInfo = new List<Operation.ScannerInfo>();
+
+            // The placeholder text becomes a selectable item, which SelectButton_Click ignores as
+            // scannersInfo is now empty.
             if (numScanners == 0)
             {
                 Scanners_ListBox.Items.Add(Resource.NoScannersFoundText);
                 return;
             }
-
-            //  Create a new scannerInfo list
-            Operation.scannersInfo = new List<Operation.ScannerInfo>();
 
             for (int scanIndex = 0; scanIndex < numScanners; scanIndex++)
             {
@@ -190,9 +191,9 @@ namespace Scan
                     modeladdressString = modeladdressString + MakeAddressString(info);
                     // Put it on the list box
                     Scanners_ListBox.Items.Add(modeladdressString);
+                    // Put it in the scannerList, so its position matches the list box row
+                    Operation.scannersInfo.Add(info);
                 }
-                // Put it in the scannerList
-                Operation.scannersInfo.Add(info);
             }
         }
 
@@ -264,7 +265,7 @@ namespace Scan
             // Set the locals
             int scannerIndex = Scanners_ListBox.SelectedIndex;
             // SelectedIndex is -1 with no selection, and scannersInfo is null until the first
-            // update that found a scanner.
+            // update of the list.
             if (Operation.scannersInfo == null || scannerIndex < 0 || scannerIndex >= Operation.scannersInfo.Count)
             {
                 return;

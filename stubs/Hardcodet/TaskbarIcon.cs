@@ -20,12 +20,15 @@ namespace Hardcodet.Wpf.TaskbarNotification
 
     /// <summary>
     /// A tray icon whose Visibility shows or hides it, with the element's ContextMenu on a right
-    /// click and TrayMouseDoubleClick on a double click.
+    /// click, TrayMouseDoubleClick on a double click and TrayBalloonTipClosed when a balloon goes.
     /// </summary>
     public class TaskbarIcon : FrameworkElement, IDisposable
     {
         public static readonly RoutedEvent TrayMouseDoubleClickEvent = EventManager.RegisterRoutedEvent(
             "TrayMouseDoubleClick", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TaskbarIcon));
+
+        public static readonly RoutedEvent TrayBalloonTipClosedEvent = EventManager.RegisterRoutedEvent(
+            "TrayBalloonTipClosed", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TaskbarIcon));
 
         private readonly NotifyIcon notifyIcon = new NotifyIcon { Icon = SystemIcons.Application, Visible = true };
 
@@ -33,12 +36,19 @@ namespace Hardcodet.Wpf.TaskbarNotification
         {
             notifyIcon.MouseClick += OnMouseClick;
             notifyIcon.MouseDoubleClick += OnMouseDoubleClick;
+            notifyIcon.BalloonTipClosed += OnBalloonTipClosed;
         }
 
         public event RoutedEventHandler TrayMouseDoubleClick
         {
             add { RoutedEventHelper.AddHandler(this, TrayMouseDoubleClickEvent, value); }
             remove { RoutedEventHelper.RemoveHandler(this, TrayMouseDoubleClickEvent, value); }
+        }
+
+        public event RoutedEventHandler TrayBalloonTipClosed
+        {
+            add { RoutedEventHelper.AddHandler(this, TrayBalloonTipClosedEvent, value); }
+            remove { RoutedEventHelper.RemoveHandler(this, TrayBalloonTipClosedEvent, value); }
         }
 
         public void ShowBalloonTip(string title, string message, BalloonIcon icon)
@@ -66,6 +76,11 @@ namespace Hardcodet.Wpf.TaskbarNotification
         private void OnMouseDoubleClick(object sender, MouseEventArgs e)
         {
             RoutedEventHelper.RaiseEvent(this, new RoutedEventArgs(TrayMouseDoubleClickEvent));
+        }
+
+        private void OnBalloonTipClosed(object sender, EventArgs e)
+        {
+            RoutedEventHelper.RaiseEvent(this, new RoutedEventArgs(TrayBalloonTipClosedEvent));
         }
 
         public void Dispose()
