@@ -83,7 +83,7 @@ namespace Scan
             if (s != null)
                 s.UtilizeState(state);
             else
-                throw new ArgumentException("NextPage is not ISwitchable! " + nextPage.Name.ToString());
+                throw new ArgumentException("NextPage is not ISwitchable! " + nextPage.Name);
         }
 
         /// <summary>

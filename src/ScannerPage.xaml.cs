@@ -183,7 +183,7 @@ namespace Scan
                 Operation.ScannerInfo info = new Operation.ScannerInfo();
 
                 // Get info returned from dll test it worked
-                if (Operation.GetAttachedScannerInfo((int)scanIndex, ref info))
+                if (Operation.GetAttachedScannerInfo(scanIndex, ref info))
                 {
                     // Get the string model name
                     string modeladdressString = MakeModelString(info);
@@ -270,12 +270,12 @@ namespace Scan
             {
                 return;
             }
-            macAddress1 = Operation.scannersInfo[(int)scannerIndex].ScannerEthAddr1;
-            macAddress2 = Operation.scannersInfo[(int)scannerIndex].ScannerEthAddr2;
-            macAddress3 = Operation.scannersInfo[(int)scannerIndex].ScannerEthAddr3;
-            macAddress4 = Operation.scannersInfo[(int)scannerIndex].ScannerEthAddr4;
-            macAddress5 = Operation.scannersInfo[(int)scannerIndex].ScannerEthAddr5;
-            macAddress6 = Operation.scannersInfo[(int)scannerIndex].ScannerEthAddr6;
+            macAddress1 = Operation.scannersInfo[scannerIndex].ScannerEthAddr1;
+            macAddress2 = Operation.scannersInfo[scannerIndex].ScannerEthAddr2;
+            macAddress3 = Operation.scannersInfo[scannerIndex].ScannerEthAddr3;
+            macAddress4 = Operation.scannersInfo[scannerIndex].ScannerEthAddr4;
+            macAddress5 = Operation.scannersInfo[scannerIndex].ScannerEthAddr5;
+            macAddress6 = Operation.scannersInfo[scannerIndex].ScannerEthAddr6;
             //Set the mac address for this scanner to in operation
             Operation.setMacAddress(macAddress1, macAddress2, macAddress3, macAddress4, macAddress5, macAddress6);
             //Clear the listbox
@@ -286,8 +286,8 @@ namespace Scan
 
             // scannerIndex was read before the list box was cleared, and clearing it leaves
             // scannersInfo untouched, so the same entry is still at this index.
-            string modeladdressString = MakeModelString(Operation.scannersInfo[(int)scannerIndex]);
-            modeladdressString = modeladdressString + MakeAddressString(Operation.scannersInfo[(int)scannerIndex]);
+            string modeladdressString = MakeModelString(Operation.scannersInfo[scannerIndex]);
+            modeladdressString = modeladdressString + MakeAddressString(Operation.scannersInfo[scannerIndex]);
             // The main page gets the same model and address text the list showed, before it is
             // switched to.
             main.SetUpMainPage(modeladdressString);
@@ -367,7 +367,7 @@ namespace Scan
             if (s != null)
                 s.UtilizeState(state);
             else
-                throw new ArgumentException("NextPage is not ISwitchable! " + nextPage.Name.ToString());
+                throw new ArgumentException("NextPage is not ISwitchable! " + nextPage.Name);
         }
     }
 }
